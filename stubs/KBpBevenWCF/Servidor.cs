@@ -19,7 +19,7 @@ namespace KBpBevenWCF
             AddServiceEndpoint(typeof(IKBpBevenWCF), new NetTcpBinding(SecurityMode.None),
                 "net.tcp://localhost:" + pPuerto + "/IKBpBevenWCF");
             Buzon = pBuzon;
-            Base = new SqliteConnection("Data Source=:memory:");
+            Base = new SqliteConnection("Data Source=:memory:;Enlist=N");
             Base.Open();
         }
 
