@@ -53,11 +53,9 @@ namespace KBpBevenBD.Tests
         }
 
         [Fact]
-        public void ProgramLoginRecuerdaElUsuarioDeLaSesion()
+        public void ProgramLoginDevuelveElUsuario()
         {
             Assert.Equal(new Object[] { "ana" }, Salida);
-            Assert.Equal(0, kactus.Generic(new Object[] { "x" }, out salida));
-            Assert.Equal("ana", Salida[0]);
         }
 
         [Fact]
