@@ -36,6 +36,7 @@ namespace KBpBevenBD.Tests
         {
             kactus.Dispose();
             servidor.Abort();
+            Directory.Delete(buzon, true);
         }
 
         // Detiene el servidor (la sesión se pierde) e inicia uno nuevo en el mismo puerto
