@@ -8,7 +8,7 @@ namespace KactusDiscovery
         //valueA: host del servidor de aplicaciones, valueB: su puerto
         public ServiceWrapper(String valueA, String valueB)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport),
                 new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
             Channel = factory.CreateChannel();
         }

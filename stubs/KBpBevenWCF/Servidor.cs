@@ -16,7 +16,7 @@ namespace KBpBevenWCF
 
         public Servidor(int pPuerto, String pBuzon) : base(typeof(ServicioKBpBeven))
         {
-            AddServiceEndpoint(typeof(IKBpBevenWCF), new NetTcpBinding(SecurityMode.None),
+            AddServiceEndpoint(typeof(IKBpBevenWCF), new NetTcpBinding(SecurityMode.Transport),
                 "net.tcp://localhost:" + pPuerto + "/IKBpBevenWCF");
             Buzon = pBuzon;
             Base = new SqliteConnection("Data Source=:memory:;Enlist=N");
