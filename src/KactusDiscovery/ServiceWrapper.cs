@@ -5,11 +5,10 @@ namespace KactusDiscovery
 {
     public class ServiceWrapper<T>
     {
-        //valueA: host del servidor de aplicaciones, valueB: su puerto
-        public ServiceWrapper(String valueA, String valueB)
+        public ServiceWrapper(String servidor, String puerto)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + servidor + ":" + puerto + "/" + typeof(T).Name));
             Channel = factory.CreateChannel();
         }
 

@@ -9,7 +9,7 @@ namespace KBpBevenBD
     public interface IKBpBeven
     {
         //Session methods
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String servidor, String puerto);
 
         // Operaciones Generales
         Int32 ProgramLogin(Object p_data_in, out Object p_data_out, out String p_txtError);

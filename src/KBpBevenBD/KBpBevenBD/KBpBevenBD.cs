@@ -12,8 +12,8 @@ namespace KBpBevenBD
         Object g_data_in, g_data_out;
         String g_Txterror;
 
-        String g_valueA;
-        String g_valueB;
+        String g_servidor;
+        String g_puerto;
 
         private String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
@@ -570,19 +570,19 @@ namespace KBpBevenBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA,
-                g_valueB);
+            Set_Appserver(g_servidor,
+                g_puerto);
             int pResult = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             if (pResult == 1)
                 throw new COMException(g_Txterror);
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string puerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = servidor;
+            g_puerto = puerto;
 
-            KactusDiscovery.ServiceWrapper<ServiceReference.IKBpBevenWCF> wrapper = new KactusDiscovery.ServiceWrapper<ServiceReference.IKBpBevenWCF>(valueA, valueB);
+            KactusDiscovery.ServiceWrapper<ServiceReference.IKBpBevenWCF> wrapper = new KactusDiscovery.ServiceWrapper<ServiceReference.IKBpBevenWCF>(servidor, puerto);
             com = wrapper.Channel;
         }
 
