@@ -66,7 +66,7 @@ namespace KBpBevenBD
                 Params = "";
 
             object[] aParams;
-            if (Params is object[] && !(Params is DBNull)) {
+            if (Params is object[]) {
                 aParams = (object[])Params;
             }
             else {
@@ -317,8 +317,7 @@ namespace KBpBevenBD
         {
             try
             {
-                DateTime fecha = com.BuscarFechaServidor();
-                return fecha;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException e)
             {
@@ -394,8 +393,7 @@ namespace KBpBevenBD
             try
             {
                 Object[] d_in = (Object[])pDataIN;
-                int result = com.GenerarRMT(d_in);
-                return result;
+                return com.GenerarRMT(d_in);
                 
             }
             catch (FaultException e)
